@@ -176,7 +176,7 @@ public class BotControl3 : MonoBehaviour
 		wheels = new WheelData[4];
 		
 		// Set wheels
-		bool fwd = wheelDrive == JWheelDrive.Fwd || wheelDrive == JWheelDrive.All;
+		bool fwd = wheelDrive == JWheelDrive.Front || wheelDrive == JWheelDrive.All;
 		bool bwd = wheelDrive == JWheelDrive.Back || wheelDrive == JWheelDrive.All;
 		// Index order matters: later code treats 0 and 1 as front wheels and 2 and 3 as rear. Only
 		// the front wheels get a steer angle.
