@@ -13,6 +13,7 @@ using UnityEngine;
 public class Session
 {
 	int logShown;
+	List<int> loaded = new List<int> ();
 
 	static Dictionary<FieldInfo, object> initialStatics;
 
@@ -29,7 +30,7 @@ public class Session
 		AppTrackerAndroid.ClearHandlers ();
 		AdController.Shown.Clear ();
 		Host.Reset (prefsPath);
-		Host.SceneBuilder = Scenes.Build;
+		Host.SceneBuilder = index => { loaded.Add (index); Scenes.Build (index); };
 		Host.LoadScene (0);
 		Frames (1);
 	}
@@ -105,6 +106,8 @@ public class Session
 	public string Report ()
 	{
 		StringBuilder s = new StringBuilder ();
+		foreach (int i in loaded) s.AppendLine ("  loaded scene " + i + " (" + Scenes.Names[i] + ")");
+		loaded.Clear ();
 		int scene = Application.loadedLevel;
 		s.Append ("scene ").Append (scene).Append (" (").Append (Scenes.Names[scene]).Append (")");
 		if (scene >= 4) s.Append (", level ").Append (BotControl.lvl);
