@@ -81,6 +81,7 @@ public class Session
 	{
 		string[] w = line.Trim ().Split (new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return true;
+		int loads = loaded.Count;
 		switch (w[0]) {
 		case "quit": return false;
 		case "frames": Frames (int.Parse (w[1])); break;
@@ -91,6 +92,8 @@ public class Session
 		case "tilt": Input.acceleration = new Vector3 (float.Parse (w[1]), 0, 0); Frames (1); break;
 		default: throw new ArgumentException ("unknown command " + w[0]);
 		}
+		// A scene that the command loaded is shown with its first frame drawn.
+		if (loaded.Count > loads) Frames (1);
 		return !Application.quitRequested;
 	}
 
@@ -112,6 +115,15 @@ public class Session
 		s.Append ("scene ").Append (scene).Append (" (").Append (Scenes.Names[scene]).Append (")");
 		if (scene >= 4) s.Append (", level ").Append (BotControl.lvl);
 		s.AppendLine (Time.timeScale == 0 ? ", paused" : "");
+		if (scene <= 2) s.AppendLine ("  missions open: police " + Menu.policeEccess + ", gangster " + Menu.gangsterEccess);
+		GameObject player = Host.Find ("PlayerCar");
+		if (player != null) {
+			VehicleControl car = player.GetComponent<VehicleControl> ();
+			WheelCollider wheel = player.GetComponentsInChildren<WheelCollider> ()[0];
+			s.AppendLine ("  car: gear " + car.currentGear + ", accel " + VehicleControl.accel + ", steer " + VehicleControl.steer.ToString ("0.00")
+				+ ", wheel torque " + wheel.motorTorque.ToString ("0") + ", steer angle " + wheel.steerAngle.ToString ("0.0") + ", engine pitch " + player.audio.pitch.ToString ("0.00")
+				+ ", camera view " + VehicleControl.swCam + (VehicleControl.viewPressed ? " looking back" : ""));
+		}
 		foreach (GameObject go in Host.Objects)
 			if (go.activeInHierarchy && go.guiText != null && go.guiText.text != "")
 				s.AppendLine ("  text " + go.name + ": " + go.guiText.text);

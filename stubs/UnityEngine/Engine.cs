@@ -77,6 +77,7 @@ namespace UnityEngine
 					b.Call (due.Key, null);
 				}
 			GUI.drawn.Clear ();
+			GUI.pressUsed = false;
 			foreach (MonoBehaviour b in Running ()) {
 				GUI.matrix = Matrix4x4.identity;
 				b.Call ("OnGUI", null);
@@ -279,10 +280,12 @@ namespace UnityEngine
 		public Rect rect;
 	}
 
-	/// <summary>Records what it draws; a Button is pressed in the frame the pointer goes down inside it.</summary>
+	/// <summary>Records what it draws; a Button is pressed in the frame the pointer goes down inside it, and that
+	/// press is used up, so no later button of the frame takes it too.</summary>
 	public static class GUI
 	{
 		internal static List<Drawn> drawn = new List<Drawn> ();
+		internal static bool pressUsed;
 		public static IList<Drawn> Drawn { get { return drawn.AsReadOnly (); } }
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 
@@ -292,7 +295,9 @@ namespace UnityEngine
 		{
 			Record ("Button", style.normal.background, position);
 			Vector3 m = Input.mousePosition;
-			return Input.GetMouseButtonDown (0) && position.Contains (new Vector2 (m.x, Screen.height - m.y));
+			if (pressUsed || !Input.GetMouseButtonDown (0) || !position.Contains (new Vector2 (m.x, Screen.height - m.y))) return false;
+			pressUsed = true;
+			return true;
 		}
 		public static void DrawTexture (Rect position, Texture2D image) { Record ("Texture", image, position); }
 		public static void Box (Rect position, string text) { Record ("Box", null, position); }
