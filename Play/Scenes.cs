@@ -48,6 +48,8 @@ public static class Scenes
 		Box ("Curb", new Vector3 (8, 0.5f, 0), new Vector3 (1, 1, 1000)).tag = "Curb";
 
 		bool policeSide = lvl == 1 || lvl == 3 || lvl == 5;
+		// Level 1's bot comes first, so its distance is up to date when the player's gun rig reads it.
+		GameObject firstBot = lvl == 1 ? Bot ("BotCar", new Vector3 (0, 0, 5.5f), 0, "") : null;
 		GameObject player = Car ("PlayerCar", Vector3.zero, 0);
 		VehicleControl vc = Add<VehicleControl> (player);
 		vc.wheelDrive = JWheelDrive.All;
@@ -80,7 +82,7 @@ public static class Scenes
 
 		List<GameObject> bots = new List<GameObject> ();
 		if (lvl == 1) {
-			GameObject bot = Bot ("BotCar", new Vector3 (0, 0, 5.5f), 0, "");
+			GameObject bot = firstBot;
 			bot.tag = "Enemy";
 			Add<BotMission1> (bot);
 			vc.enemyCar = bot;

@@ -28,16 +28,30 @@ public abstract class PlayTest : IDisposable
 	protected static T Get<T> (string name) where T : Component { return Host.Find (name).GetComponent<T> (); }
 
 	/// <summary>Starts a level from its side's mission menu, as a player does, with the progress it needs saved.</summary>
-	protected void StartLevel (int lvl)
+	protected void StartLevel (int lvl, string saved = "pEccess=3\ngEccess=3\n")
 	{
 		bool police = lvl == 1 || lvl == 3 || lvl == 5;
-		File.WriteAllText (prefs, "pEccess=3\ngEccess=3\n");
+		File.WriteAllText (prefs, saved);
 		game = new Session (prefs);
 		if (!police) Click ("butNextActive");
 		Click ("butNextMenu");
 		Click (police ? (lvl == 1 ? "mission1" : lvl == 5 ? "mission2" : "mission3") : (lvl == 6 ? "mission1" : lvl == 4 ? "mission2" : "mission3"));
 		Assert.Equal (lvl + 3, Application.loadedLevel);
 		game.Frames (1);
+	}
+
+	/// <summary>A contact that the host reports to a script, from a collider of that name and tag.</summary>
+	protected static void Touch (string target, string message, string colliderName, string tag = "Untagged")
+	{
+		GameObject other = new GameObject (colliderName);
+		other.tag = tag;
+		Find (target).SendMessage (message, other.AddComponent<Collider> ());
+	}
+
+	protected float DrawnWidth (string name)
+	{
+		foreach (Drawn d in GUI.Drawn) if (d.texture == name) return d.rect.width;
+		return -1;
 	}
 
 	/// <summary>Runs frames until the condition holds, at most max; true if it came.</summary>

@@ -25,9 +25,9 @@ public class DrivingJobs : PlayTest
 		game.Hold (game.Where ("brakeBut"));
 		game.Frames (20);
 		Assert.Equal (0, Car.currentGear);
-		Assert.True (Find ("switchGear").GetComponent<AudioSource> ().isPlaying);
+		Assert.True (Find ("PlayerCar").transform.Find ("switchGear").audio.isPlaying);
 		Assert.Equal (8f, Get<Light> ("Spotlight").intensity);
-		Assert.True (Get<Light> ("BrakeLightL").intensity > 7f);
+		Assert.True (Find ("PlayerCar").transform.Find ("BrakeLightL").light.intensity > 7f);
 		game.Release ();
 
 		game.Hold (game.Where ("accelBut"));
@@ -35,7 +35,7 @@ public class DrivingJobs : PlayTest
 		Assert.Equal (1, Car.currentGear);
 		Find ("PlayerCar").rigidbody.velocity = new Vector3 (0, 0, 10);
 		game.Frames (60);
-		Assert.True (Get<Light> ("BrakeLightL").intensity < 1f);
+		Assert.True (Find ("PlayerCar").transform.Find ("BrakeLightL").light.intensity < 1f);
 		Assert.Equal (0f, Get<Light> ("Spotlight").intensity);
 		Assert.InRange (Find ("PlayerCar").audio.pitch, 1.2f, 1.4f);
 		game.Release ();
