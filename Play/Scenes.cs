@@ -15,9 +15,9 @@ public static class Scenes
 	public static void Build (int index)
 	{
 		if (index == 0) MainMenu ();
-		else if (index == 1) Add<PoliceMenu> (new GameObject ("PoliceMenu"));
-		else if (index == 2) Add<GangsterMenu> (new GameObject ("GangsterMenu"));
-		else if (index == 3) Add<LoadingGame> (new GameObject ("LoadingGame"));
+		else if (index == 1) new GameObject ("PoliceMenu").AddComponent<PoliceMenu> ();
+		else if (index == 2) new GameObject ("GangsterMenu").AddComponent<GangsterMenu> ();
+		else if (index == 3) new GameObject ("LoadingGame").AddComponent<LoadingGame> ();
 		else if (index >= 4 && index <= 9) Level (index - 3);
 		else throw new ArgumentException ("scene " + index + " has no builder");
 		foreach (GameObject go in Host.Objects)
@@ -26,16 +26,13 @@ public static class Scenes
 
 	static void MainMenu ()
 	{
-		GameObject menu = new GameObject ("Menu");
-		Menu m = Add<Menu> (menu);
-		m.car = Child (menu, "car", Vector3.zero);
-		m.police = Child (menu, "police", Vector3.zero);
+		new GameObject ("Menu").AddComponent<Menu> ();
 		foreach (string name in new[] { "SelectText", "TypeMissions", "Text" }) {
 			GameObject text = new GameObject (name);
 			text.AddComponent<GUIText> ();
-			Add<MenuTexts> (text);
+			text.AddComponent<MenuTexts> ();
 		}
-		Add<MenuRotation> (new GameObject ("MenuRotation")).world = new GameObject ("world");
+		new GameObject ("MenuRotation").AddComponent<MenuRotation> ();
 	}
 
 	/// <summary>A level: the player's car at the origin facing +z, its HUD, the bot(s) ahead on a road between curbs.</summary>
@@ -43,7 +40,7 @@ public static class Scenes
 	{
 		GameObject ground = Box ("Ground", new Vector3 (0, -0.5f, 0), new Vector3 (100, 1, 1000));
 		ground.tag = "Ground";
-		Add<IgnoreCollider> (ground);
+		ground.AddComponent<IgnoreCollider> ();
 		Box ("Curb", new Vector3 (-8, 0.5f, 0), new Vector3 (1, 1, 1000)).tag = "Curb";
 		Box ("Curb", new Vector3 (8, 0.5f, 0), new Vector3 (1, 1, 1000)).tag = "Curb";
 
@@ -51,7 +48,7 @@ public static class Scenes
 		// Level 1's bot comes first, so its distance is up to date when the player's gun rig reads it.
 		GameObject firstBot = lvl == 1 ? Bot ("BotCar", new Vector3 (0, 0, 5.5f), 0, "") : null;
 		GameObject player = Car ("PlayerCar", Vector3.zero, 0);
-		VehicleControl vc = Add<VehicleControl> (player);
+		VehicleControl vc = player.AddComponent<VehicleControl> ();
 		vc.wheelDrive = JWheelDrive.All;
 		vc.brakeLights = BrakeLights (player);
 		vc.accelBut = HudButton ("accelBut", 0.92f, 0.75f);
@@ -61,19 +58,19 @@ public static class Scenes
 
 		GameObject cam = new GameObject ("Main Camera");
 		vc.camera = cam.AddComponent<Camera> ();
-		Add<VehicleCamera> (cam).target = player.transform;
+		cam.AddComponent<VehicleCamera> ().target = player.transform;
 
 		GameObject hud = new GameObject ("HUD");
-		Add<Buttons> (hud);
+		hud.AddComponent<Buttons> ();
 		GameObject wheel = new GameObject ("Wheel");
 		wheel.transform.position = new Vector3 (2, 45, 0);
-		Add<Wheel> (wheel);
+		wheel.AddComponent<Wheel> ();
 		foreach (string name in new[] { "Speed", "Win", "Fail", "Timer" }) {
 			GameObject text = new GameObject (name);
 			text.AddComponent<GUIText> ();
 			text.AddComponent (Type.GetType (name + ", Game"));
 		}
-		Pause pause = Add<Pause> (new GameObject ("Pause"));
+		Pause pause = new GameObject ("Pause").AddComponent<Pause> ();
 		pause.p = HudButton ("pause", 0.06f, 0.1f);
 		pause.audio1 = player;
 		pause.audio2 = Sound ("audio2");
@@ -84,68 +81,68 @@ public static class Scenes
 		if (lvl == 1) {
 			GameObject bot = firstBot;
 			bot.tag = "Enemy";
-			Add<BotMission1> (bot);
+			bot.AddComponent<BotMission1> ();
 			vc.enemyCar = bot;
-			GunRig (player, bot, out vc.policeMan, out vc.empty, out vc.point, out vc.pointL, out vc.pointR);
+			GunRig (player, out vc.policeMan, out vc.empty, out vc.point, out vc.pointL, out vc.pointR);
 			bots.Add (bot);
 		}
 		if (lvl == 2) {
 			GameObject bot = Bot ("BotCar", new Vector3 (0, 0, 5.5f), 180, "");
 			player.tag = "Enemy";
-			PoliceAI d = Add<PoliceAI> (bot);
+			PoliceAI d = bot.AddComponent<PoliceAI> ();
 			d.enemyCar = player;
-			GunRig (bot, player, out d.policeMan, out d.empty, out d.gunPoint, out d.pointL, out d.pointR);
+			GunRig (bot, out d.policeMan, out d.empty, out d.gunPoint, out d.pointL, out d.pointR);
 			bots.Add (bot);
 		}
 		if (lvl == 3) {
 			GameObject bot = Bot ("BotCar", new Vector3 (0, 0, 8), 0, "");
-			Add<BotAI> (bot);
-			Add<DistanceSnow> (new GameObject ("DistanceSnow"));
+			bot.AddComponent<BotAI> ();
+			new GameObject ("DistanceSnow").AddComponent<DistanceSnow> ();
 			bots.Add (bot);
 		}
 		if (lvl == 4) {
 			GameObject bot1 = Bot ("BotCar", new Vector3 (-4, 0, 12), 180, "1");
-			PoliceBotAI1 d1 = Add<PoliceBotAI1> (bot1);
+			PoliceBotAI1 d1 = bot1.AddComponent<PoliceBotAI1> ();
 			d1.playerCar = player;
 			GameObject bot2 = Bot ("BotCar", new Vector3 (4, 0, 12), 180, "2", typeof (BotControl2));
-			PoliceBotAI2 d2 = Add<PoliceBotAI2> (bot2);
+			PoliceBotAI2 d2 = bot2.AddComponent<PoliceBotAI2> ();
 			d2.playerCar = player;
 			GameObject bot3 = Bot ("BotCar", new Vector3 (0, 0, -12), 0, "3", typeof (BotControl3));
-			PoliceBotAI3 d3 = Add<PoliceBotAI3> (bot3);
+			PoliceBotAI3 d3 = bot3.AddComponent<PoliceBotAI3> ();
 			d3.playerCar = player;
 			d3.sideL = Trigger (bot3, "SideL", new Vector3 (-1, 0, 0), "3");
 			d3.sideR = Trigger (bot3, "SideR", new Vector3 (1, 0, 0), "3");
 			Light (bot2, "SpotlightBot2", new Vector3 (0, 0.5f, -1));
 			Light (bot3, "SpotlightBot3", new Vector3 (0, 0.5f, -1));
-			Add<DistanceSnow1> (new GameObject ("DistanceSnow1"));
-			Add<OnTriggerSnow> (Trigger (player, "OnTriggerSnow", Vector3.zero, "Untagged"));
-			Add<Wall> (Trigger (ground, "Wall", Vector3.zero, "Untagged"));
-			Add<Side> (Trigger (player, "3Left", new Vector3 (-2, 0, 0), "Untagged"));
-			Add<Side> (Trigger (player, "3Right", new Vector3 (2, 0, 0), "Untagged"));
-			Add<Direct> (Trigger (player, "Direct1", Vector3.zero, "Untagged"));
+			new GameObject ("DistanceSnow1").AddComponent<DistanceSnow1> ();
+			Trigger (player, "OnTriggerSnow", Vector3.zero).AddComponent<OnTriggerSnow> ();
+			Trigger (ground, "Wall", Vector3.zero).AddComponent<Wall> ();
+			Trigger (player, "3Left", new Vector3 (-2, 0, 0)).AddComponent<Side> ();
+			Trigger (player, "3Right", new Vector3 (2, 0, 0)).AddComponent<Side> ();
+			Trigger (player, "Direct1", Vector3.zero).AddComponent<Direct> ();
 			Trigger (player, "SideL", new Vector3 (-1, 0, 0), "Player");
 			Trigger (player, "SideR", new Vector3 (1, 0, 0), "Player");
 			bots.AddRange (new[] { bot1, bot2, bot3 });
 		}
 		if (lvl == 5) {
 			GameObject bot = Bot ("BotCar", new Vector3 (0, 0, 10), 0, "");
-			Add<BotMission3> (bot);
-			Add<HealthM3> (new GameObject ("HealthM3"));
+			bot.AddComponent<BotMission3> ();
+			new GameObject ("HealthM3").AddComponent<HealthM3> ();
 			bots.Add (bot);
 		}
 		if (lvl == 6) {
 			GameObject bot = Bot ("BotCar", new Vector3 (0, 0, 10), 180, "");
-			PoliceBotM3 d = Add<PoliceBotM3> (bot);
+			PoliceBotM3 d = bot.AddComponent<PoliceBotM3> ();
 			d.enemyCar = player;
-			Add<HealthM3> (new GameObject ("HealthM3"));
+			new GameObject ("HealthM3").AddComponent<HealthM3> ();
 			bots.Add (bot);
 		}
 		if (lvl <= 2) {
-			Add<EnemyHealth> (new GameObject ("EnemyHealth"));
-			Add<Destroyed> (new GameObject ("Destroyed"));
+			new GameObject ("EnemyHealth").AddComponent<EnemyHealth> ();
+			new GameObject ("Destroyed").AddComponent<Destroyed> ();
 		}
 		if (lvl != 4)
-			Add<OnTriggerMission3> (Trigger (bots[0], "OnTriggerMission3", Vector3.zero, "Untagged"));
+			Trigger (bots[0], "OnTriggerMission3", Vector3.zero).AddComponent<OnTriggerMission3> ();
 		Light (bots[0], "SpotlightBot", new Vector3 (0, 0.5f, -1));
 		GameObject police = policeSide ? player : bots[0];
 		Light (police, "Redlight", new Vector3 (-0.3f, 1, 0));
@@ -185,11 +182,11 @@ public static class Scenes
 	}
 
 	/// <summary>A gun on the car's roof aimed by the script that drives it: policeMan turns until its point sits between pointL and pointR, which the empty holds toward the target.</summary>
-	static void GunRig (GameObject car, GameObject target, out GameObject policeMan, out GameObject empty, out GameObject point, out GameObject pointL, out GameObject pointR)
+	static void GunRig (GameObject car, out GameObject policeMan, out GameObject empty, out GameObject point, out GameObject pointL, out GameObject pointR)
 	{
 		policeMan = Child (car, "policeMan", new Vector3 (0, 1.5f, 0));
 		policeMan.AddComponent<AudioSource> ();
-		FireWeapon gun = Add<FireWeapon> (policeMan);
+		FireWeapon gun = policeMan.AddComponent<FireWeapon> ();
 		gun.muzzleFlash = Child (policeMan, "muzzleFlash", new Vector3 (0, 0, 1));
 		gun.muzzleFlash.AddComponent<Renderer> ();
 		gun.firingLight = Light (policeMan, "firingLight", new Vector3 (0, 0, 1));
@@ -201,7 +198,7 @@ public static class Scenes
 
 	static Button HudButton (string name, float x, float y)
 	{
-		Button b = Add<Button> (new GameObject (name));
+		Button b = new GameObject (name).AddComponent<Button> ();
 		b.x = x;
 		b.y = y;
 		b.texture = Texture (name);
@@ -217,7 +214,7 @@ public static class Scenes
 	static Light Light (GameObject parent, string name, Vector3 local)
 	{
 		GameObject go = Child (parent, name, local);
-		if (name.StartsWith ("Spotlight") || name == "Redlight" || name == "Bluelight") Add<PoliceFlashing> (go);
+		if (name.StartsWith ("Spotlight") || name == "Redlight" || name == "Bluelight") go.AddComponent<PoliceFlashing> ();
 		return go.AddComponent<Light> ();
 	}
 
@@ -238,11 +235,11 @@ public static class Scenes
 	}
 
 	/// <summary>A trigger zone: a collider whose contacts reach scripts as messages that a test or the host sends.</summary>
-	static GameObject Trigger (GameObject parent, string name, Vector3 local, string tag)
+	static GameObject Trigger (GameObject parent, string name, Vector3 local, string tag = "Untagged")
 	{
 		GameObject go = Child (parent, name, local);
 		go.tag = tag;
-		go.AddComponent<Collider> ().isTrigger = true;
+		go.AddComponent<Collider> ();
 		go.transform.localScale = new Vector3 (0.2f, 0.2f, 0.2f);
 		return go;
 	}
@@ -263,8 +260,6 @@ public static class Scenes
 		return t;
 	}
 
-	static T Add<T> (GameObject go) where T : Component, new () { return go.AddComponent<T> (); }
-
 	/// <summary>Each unset object field that Unity would serialize gets a blank placeholder named after the field.</summary>
 	static void Fill (MonoBehaviour b)
 	{
@@ -282,8 +277,6 @@ public static class Scenes
 				else if (f.FieldType == typeof (GameObject)) placeholder = Child (b.gameObject, f.Name, Vector3.zero);
 				else if (f.FieldType == typeof (Transform)) placeholder = Child (b.gameObject, f.Name, Vector3.zero).transform;
 				else if (f.FieldType == typeof (AudioSource)) placeholder = Child (b.gameObject, f.Name, Vector3.zero).AddComponent<AudioSource> ();
-				else if (f.FieldType == typeof (Light)) placeholder = Child (b.gameObject, f.Name, Vector3.zero).AddComponent<Light> ();
-				else if (f.FieldType == typeof (Light[])) placeholder = new Light[0];
 				if (placeholder != null) f.SetValue (b, placeholder);
 			}
 	}

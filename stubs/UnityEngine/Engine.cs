@@ -159,7 +159,6 @@ namespace UnityEngine
 			keysDown.Clear ();
 		}
 
-		public static int touchCount { get { return touches.Length; } }
 		public static bool GetMouseButton (int button) { return held; }
 		public static bool GetMouseButtonDown (int button) { return held && !wasHeld; }
 		public static bool GetMouseButtonUp (int button) { return released; }
@@ -199,8 +198,7 @@ namespace UnityEngine
 				}
 		}
 		public static bool HasKey (string key) { return values.ContainsKey (key); }
-		public static int GetInt (string key) { return GetInt (key, 0); }
-		public static int GetInt (string key, int defaultValue) { int v; return values.TryGetValue (key, out v) ? v : defaultValue; }
+		public static int GetInt (string key) { int v; return values.TryGetValue (key, out v) ? v : 0; }
 		public static void SetInt (string key, int value) { values[key] = value; Save (); }
 		public static void Save ()
 		{
