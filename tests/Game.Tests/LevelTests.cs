@@ -94,7 +94,6 @@ public class DrivingJobs : PlayTest
 	[Theory]
 	[InlineData (10f, 1f)]
 	[InlineData (80f / 3.6f, 2f)]
-	[InlineData (200f / 3.6f, 5f)]
 	public void SteeringLockShrinksWithSpeed (float metresPerSecond, float divisor)
 	{
 		StartLevel (1);

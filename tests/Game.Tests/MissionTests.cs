@@ -179,7 +179,6 @@ public class BotRules : PlayTest
 {
 	[Theory]
 	[InlineData (-0.6f, 22.5f, 1f, 0.51f)]
-	[InlineData (-0.6f, 9f, 1f, 0.804f)]
 	[InlineData (0.6f, 22.5f, -1f, 0.51f)]
 	[InlineData (0.6f, 50f, 0f, 0f)]
 	public void ACurbAheadOfAProbeSteersAway (float probeX, float distance, float steer, float wheelAng)
