@@ -17,10 +17,13 @@ public abstract class PlayTest : IDisposable
 
 	protected void Click (string name) { game.Click (game.Where (name)); }
 
-	protected bool Drawn (string name)
+	protected bool Drawn (string name) { return DrawnCount (name) > 0; }
+
+	protected int DrawnCount (string name)
 	{
-		foreach (Drawn d in GUI.Drawn) if (d.texture == name) return true;
-		return false;
+		int n = 0;
+		foreach (Drawn d in GUI.Drawn) if (d.texture == name) n++;
+		return n;
 	}
 
 	protected static GameObject Find (string name) { return Host.Find (name); }

@@ -111,9 +111,7 @@ public class MissionMenuJobs : PlayTest
 	{
 		OpenMenu (gangster, saved);
 		int scene = Application.loadedLevel;
-		int drawnLocks = 0;
-		foreach (Drawn d in GUI.Drawn) if (d.texture == "texLock") drawnLocks++;
-		Assert.Equal (locks, drawnLocks);
+		Assert.Equal (locks, DrawnCount ("texLock"));
 		Click (mission);
 		Assert.Equal (scene, Application.loadedLevel);
 	}

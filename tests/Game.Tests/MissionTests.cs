@@ -19,9 +19,7 @@ public class MissionJobs : PlayTest
 		Assert.Contains ("pEccess=2", File.ReadAllText (prefs));
 		Assert.True (RunUntil (() => Application.loadedLevel == 1, 300));
 		game.Frames (1);
-		int locks = 0;
-		foreach (Drawn d in GUI.Drawn) if (d.texture == "texLock") locks++;
-		Assert.Equal (1, locks);
+		Assert.Equal (1, DrawnCount ("texLock"));
 	}
 
 	[Fact]
