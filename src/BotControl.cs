@@ -14,7 +14,8 @@ public class BotControl : MonoBehaviour
 		if (time < shiftDelay)
 						return;
 		if (currentGear < gears.Length - 1) {
-			if (!switchGear.isPlaying){}
+			if (!switchGear.isPlaying)
+				switchGear.audio.Play ();
 			currentGear++;
 			shiftDelay = time + 1.0f;
 				}
@@ -63,7 +64,8 @@ public class BotControl : MonoBehaviour
 	{
 		fail = false;
 		source = (AudioSource)GetComponent (typeof(AudioSource));
-		checkForActive1.SetActive (true);
+		if (checkForActive1 != null)
+			checkForActive1.SetActive (true);
 
 		//center of mass
 
@@ -224,7 +226,8 @@ public class BotControl : MonoBehaviour
 	void FixedUpdate()
 	{
 		if (FireWeapon.explosion == true && lvl == 1) {
-						checkForActive1.SetActive (false);
+						if (checkForActive1 != null)
+							checkForActive1.SetActive (false);
 						destroyed = transform.position;
 						des = transform.rotation;
 				}
@@ -394,7 +397,7 @@ public class BotControl : MonoBehaviour
 						brackF = Mathf.Lerp (brackF, 10, accel*Time.deltaTime);
 					else brackF = Mathf.Lerp (brackF, 5, 0.2f*Time.deltaTime);
 					wantedRPM = 0;
-					wheel.brakeTorque = 300;
+					wheel.brakeTorque = brakeTorque;
 					data.rotation = curRotation;
 				}
 			}

@@ -135,7 +135,8 @@ public class BotControl2 : MonoBehaviour {
     	fail = false;
         lvl = BotControl.lvl;
         source = GetComponent(typeof(AudioSource)) as AudioSource;
-        checkForActive1.SetActive (true);
+        if (checkForActive1 != null)
+            checkForActive1.SetActive (true);
         // Levels other than 1 to 4 keep the Inspector value.
         if (BotControl.lvl == 1)
             shiftCentre.y = -0.8f;
@@ -366,7 +367,7 @@ public class BotControl2 : MonoBehaviour {
                         brackF = Mathf.Lerp(brackF,5,0.2f * Time.deltaTime);
                     }
                     wantedRPM = 0;
-                    col.brakeTorque = 300;
+                    col.brakeTorque = brakeTorque;
                     data.rotation = curRotation;
                 }
             } else {

@@ -158,7 +158,8 @@ public class BotControl3 : MonoBehaviour
 		
 		source = (AudioSource) GetComponent(typeof(AudioSource));
 		
-		checkForActive1.SetActive (true);
+		if (checkForActive1 != null)
+			checkForActive1.SetActive (true);
 		
 		// Centre-of-mass height depends on the level. Other levels keep the inspector value.
 		if (BotControl.lvl == 1) 
@@ -535,7 +536,7 @@ public class BotControl3 : MonoBehaviour
 					}
 
 					wantedRPM = 0;
-					col.brakeTorque = 300;
+					col.brakeTorque = brakeTorque;
 					w.rotation = curRotation;
 					
 				}

@@ -12,19 +12,25 @@ public class IgnoreCollider : MonoBehaviour {
 
 	void FixedUpdate(){
 
-		// Runs every physics step, so the ignore pair is set again each step; on level 2 it stops
-		// once FireWeapon.explosion turns true, letting the player vehicle hit this collider from
-		// then on.
+		// Runs every physics step, so the ignore pair is set again each step; on level 2 it is
+		// undone once FireWeapon.explosion turns true, letting the player vehicle hit this collider
+		// from then on.
 		if (BotControl.lvl!=2 || (BotControl.lvl==2 && !FireWeapon.explosion)) {
 			Physics.IgnoreCollision(VehicleControl.ignored , this.collider);
+		} else {
+			Physics.IgnoreCollision(VehicleControl.ignored , this.collider, false);
 		}
 
 		if (BotControl.lvl==1 && !FireWeapon.explosion) {
 						Physics.IgnoreCollision(BotMission1.ignored , this.collider);
+				} else if (BotControl.lvl==1) {
+						Physics.IgnoreCollision(BotMission1.ignored , this.collider, false);
 				}
 
 		if (BotControl.lvl==2 && !FireWeapon.explosion) {
 			Physics.IgnoreCollision(PoliceAI.ignored , this.collider);
+		} else if (BotControl.lvl==2) {
+			Physics.IgnoreCollision(PoliceAI.ignored , this.collider, false);
 		}
 
 		// Levels 3 to 6 ignore their bots regardless of FireWeapon.explosion; only levels 1 and 2

@@ -7,8 +7,7 @@ using UnityEngine;
 public class OnTriggerSnow : MonoBehaviour {
 
 	/// <summary>
-	/// Unlike OnTriggerMission3, nothing resets these statics on Start, so a flag still true when
-	/// the scene unloads stays true in the next scene.
+	/// Like OnTriggerMission3, Start clears these statics, since they survive scene loads.
 	/// </summary>
 	public static bool backL, backR, back, frontL, frontR;
 	public static bool backL2, backR2, back2, frontL2, frontR2;
@@ -18,7 +17,10 @@ public class OnTriggerSnow : MonoBehaviour {
 	public static bool right3,left3;
 
 	void Start () {
-
+		backL = backR = back = frontL = frontR = false;
+		backL2 = backR2 = back2 = frontL2 = frontR2 = false;
+		backL3 = backR3 = back3 = frontL3 = frontR3 = false;
+		right = left = right2 = left2 = right3 = left3 = false;
 	}
 
 	void Update () {

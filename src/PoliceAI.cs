@@ -196,7 +196,7 @@ public class PoliceAI : MonoBehaviour
 		// value rather than being reset.
 		if(Physics.Raycast(ray, out hit, distance))
 		{
-			if(hit.transform.name == "Curb")
+			if(hit.transform.tag == "Curb")
 				noHit = false;
 			
 			else

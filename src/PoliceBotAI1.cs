@@ -437,7 +437,7 @@ public class PoliceBotAI1 : MonoBehaviour
         	RaycastHit lazerHitL;
         	Ray rayL2 = new Ray(lazerL.transform.position, lazerL.transform.forward);
         	// Forward rays are cast up to forwardDistance. A BotCar hit counts as twice as far
-        	// away, so other cars cause less swerving than curbs do.
+        	// away, up to the ray's length, so other cars cause less swerving than curbs do.
         	if (Physics.Raycast(rayL2, out lazerHitL, forwardDistance))
         	{
         	    	if (lazerHitL.transform.tag == "Curb" || lazerHitL.transform.tag == "BotCar")
@@ -446,7 +446,7 @@ public class PoliceBotAI1 : MonoBehaviour
         	        	distanceL = lazerHitL.distance;
         	        	if(lazerHitL.transform.tag == "BotCar")
         	        	{
-        	    			distanceL = distanceL * 2;
+        	    			distanceL = Mathf.Min(distanceL * 2, forwardDistance);
         	    		}
         	    	}
         	}
@@ -461,7 +461,7 @@ public class PoliceBotAI1 : MonoBehaviour
         	        	distanceR = lazerHitR.distance;
         	        	if(lazerHitR.transform.tag == "BotCar")
         	        	{
-        	    			distanceR = distanceR * 2;
+        	    			distanceR = Mathf.Min(distanceR * 2, forwardDistance);
         	    		}
         	    	}
         	}
@@ -470,8 +470,7 @@ public class PoliceBotAI1 : MonoBehaviour
 			{
 				steer = 1.0F;
 				// The wheel angle shrinks as the obstacle gets farther away. A hit at 0 gives 1.0.
-				// A hit at 45 gives 1 - 0.98 = 0.02. A BotCar at 30, counted as 60, gives a
-				// negative value.
+				// A hit at 45 gives 1 - 0.98 = 0.02, as does a BotCar at 30, counted as 45.
 				wheelAng = 1.0F - 0.98f * (distanceL/forwardDistance);
 			}
 

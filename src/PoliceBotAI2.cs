@@ -166,8 +166,8 @@ public class PoliceBotAI2 : MonoBehaviour {
 						distanceL=hit3.distance;
 						if(hit3.transform.tag=="BotCar"){
 							// A bot car counts as twice as far as a curb at the same hit distance,
-							// so curbs win when both rays fire.
-							distanceL=distanceL*2;
+							// up to the ray's length, so curbs win when both rays fire.
+							distanceL=Mathf.Min(distanceL*2,forwardDistance);
 						}
 					}
 				}
@@ -178,7 +178,7 @@ public class PoliceBotAI2 : MonoBehaviour {
 						hitR=true;
 						distanceR=hit4.distance;
 						if(hit4.transform.tag=="BotCar"){
-							distanceR=distanceR*2;
+							distanceR=Mathf.Min(distanceR*2,forwardDistance);
 						}
 					}
 				}
@@ -318,9 +318,11 @@ public class PoliceBotAI2 : MonoBehaviour {
 				if(posPlayer.z==pos.z&&posPlayer.x<pos.x){
 					angleNear=270f;
 				}
-				// This overwrites any angle set by the side-wall logic above in the same frame, so
-				// the bearing to the player always decides the steering target here.
-				angle=angleNear;
+				// The bearing to the player is the steering target unless the side-wall logic
+				// above set one in this frame.
+				if(back||!(Side.sideL||Side.sideR||carWall&&!limitF2&&!limitB2)){
+					angle=angleNear;
+				}
 				wheelAng=1;
 				// Within 15 degrees of the target the wheel angle drops to 0.1, and within 5
 				// degrees to 0.05, to stop oscillation. The 5-degree check must come second so it

@@ -469,7 +469,7 @@ public class PoliceBotAI3 : MonoBehaviour
 					hitL = true;
 					distanceL = hitL1.distance;
 					if (hitL1.transform.tag == "BotCar") {
-						distanceL *= 2;
+						distanceL = Mathf.Min (distanceL * 2, maxForwardDistance);
 					}
 				}
 			}
@@ -480,15 +480,15 @@ public class PoliceBotAI3 : MonoBehaviour
 					hitR = true;
 					distanceR = hitR1.distance;
 					if (hitR1.transform.tag == "BotCar") {
-						distanceR *= 2;
+						distanceR = Mathf.Min (distanceR * 2, maxForwardDistance);
 					}
 				}
 			}
 			if (hitL == true) {
 				steer = 1;
 				// Nearer hits give sharper steering. A hit at 0 gives 1, at 22.5 gives 0.55, and
-				// at 45 gives 0.1. A BotCar distance is doubled, so a car 10 away steers like a
-				// curb 20 away (0.6).
+				// at 45 gives 0.1. A BotCar distance is doubled, up to 45, so a car 10 away steers
+				// like a curb 20 away (0.6).
 				wheelAng = 1 - 0.9f * (distanceL / maxForwardDistance);
 			}
 			if (hitR == true) {

@@ -186,7 +186,7 @@ public class PoliceBotM3 : MonoBehaviour {
 		// value from the last frame.
 		if (Physics.Raycast(ray,out hit, distance))
 		{
-			if (hit.transform.name == "Curb")
+			if (hit.transform.tag == "Curb")
 			{
 				noHit = false;
 			}

@@ -160,7 +160,8 @@ void Start()
 		
 		ignored = cube.GetComponent<Collider>();
 		carCollider = GetComponent<Collider>();
-		checkForActive1.SetActive(true);
+		if (checkForActive1 != null)
+			checkForActive1.SetActive(true);
 		// Centre-of-mass height is tuned per level.
 		if (BotControl.lvl == 1)
 		{
@@ -450,7 +451,8 @@ GameObject[] Particle = new GameObject[4];
 // In level 2 an explosion ends the run. It disables input and stores the wreck pose.
 if (FireWeapon.explosion && BotControl.lvl == 2)
 		{
-			checkForActive1.SetActive(false);
+			if (checkForActive1 != null)
+				checkForActive1.SetActive(false);
 			destroyed = transform.position;
 			des = transform.rotation;
 			fail = true;
@@ -731,7 +733,7 @@ if (FireWeapon.explosion && BotControl.lvl == 2)
 						brackF = Mathf.Lerp(brackF, 5, 0.2f * Time.deltaTime);
 					}
 					wantedRPM = 0;
-					col.brakeTorque = 300f;
+					col.brakeTorque = brakeTorque;
 					wheel.rotation = curRotation;
 				}
 			}

@@ -149,6 +149,12 @@ namespace UnityEngine
 			released = true;
 			touches = new Touch[] { new Touch { fingerId = 0, position = mousePosition, phase = TouchPhase.Ended } };
 		}
+		/// <summary>The system cancels the touch: it ends as Release does, in phase Canceled.</summary>
+		public static void Cancel ()
+		{
+			Release ();
+			if (touches.Length > 0) touches[0].phase = TouchPhase.Canceled;
+		}
 		public static void PressKey (string name) { keysDown.Add (name); }
 
 		internal static void EndFrame ()
@@ -261,7 +267,7 @@ namespace UnityEngine
 		static float Get (Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
 
 		/// <summary>Contacts are not detected here, so an ignored pair changes nothing.</summary>
-		public static void IgnoreCollision (Collider a, Collider b) { }
+		public static void IgnoreCollision (Collider a, Collider b, bool ignore = true) { }
 	}
 
 	public class GUIStyleState { public Texture2D background; }

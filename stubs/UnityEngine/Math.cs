@@ -130,6 +130,7 @@ namespace UnityEngine
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public static float Abs (float f) { return Math.Abs (f); }
+		public static float Min (float a, float b) { return Math.Min (a, b); }
 		public static float Sqrt (float f) { return (float)Math.Sqrt (f); }
 		public static float Atan (float f) { return (float)Math.Atan (f); }
 		public static float Ceil (float f) { return (float)Math.Ceiling (f); }

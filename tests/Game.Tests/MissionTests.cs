@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -239,6 +240,77 @@ public class BotRules : PlayTest
 		Touch ("OnTriggerSnow", "OnTriggerExit", "CubeL", "2");
 		game.Frames (2);
 		Assert.False (OnTriggerSnow.back2);
+		Touch ("OnTriggerSnow", "OnTriggerEnter", "CubeL", "2");
+		game.Run ("click pause");
+		game.Run ("click butRestart");
+		Assert.False (OnTriggerSnow.backL2 || OnTriggerSnow.left2 || OnTriggerSnow.back2);
+	}
+
+	[Fact]
+	public void Level4BotsAndCarStartWithoutAnActivationObject ()
+	{
+		StartLevel (4);
+		Action<int> build = Host.SceneBuilder;
+		Host.SceneBuilder = index => {
+			build (index);
+			foreach (GameObject go in Host.Objects)
+				foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour> ())
+					if (b.GetType ().GetField ("checkForActive1") != null) b.GetType ().GetField ("checkForActive1").SetValue (b, null);
+		};
+		Application.LoadLevel (7);
+		game.Frames (5);
+		Assert.Equal (PoliceBotAI2.steer * PoliceBotAI2.wheelAng, BotControl2.steer);
+		Assert.Equal (PoliceBotAI3.accel, BotControl3.accel);
+	}
+
+	static GameObject Box (string name, string tag, Vector3 position, Vector3 scale)
+	{
+		GameObject box = new GameObject (name);
+		box.tag = tag;
+		box.AddComponent<Collider> ();
+		box.transform.position = position;
+		box.transform.localScale = scale;
+		return box;
+	}
+
+	[Theory]
+	[InlineData (typeof (PoliceBotAI1))]
+	[InlineData (typeof (PoliceBotAI2))]
+	[InlineData (typeof (PoliceBotAI3))]
+	public void ACarFarAheadOfABlockedChasersProbeTurnsItGently (Type driver)
+	{
+		StartLevel (4);
+		GameObject bot = null;
+		foreach (GameObject go in Host.Objects) if (go.GetComponent (driver) != null) bot = go;
+		Vector3 probe = bot.transform.Find ("lazerL").position;
+		Box ("Curb", "Curb", (bot.transform.position + Find ("PlayerCar").transform.position) / 2, Vector3.one);
+		Box ("Car", "BotCar", probe + bot.transform.forward * 30.5f, Vector3.one);
+		game.Frames (2);
+		Assert.Equal (1f, (float)driver.GetField ("steer").GetValue (null));
+		Assert.InRange ((float)driver.GetField ("wheelAng").GetValue (null), 0f, 0.11f);
+	}
+
+	[Fact]
+	public void ACarWallZoneAimsTheSecondBotOffThePlayersHeading ()
+	{
+		StartLevel (4);
+		GameObject bot2 = null;
+		foreach (GameObject go in Host.Objects) if (go.GetComponent<PoliceBotAI2> () != null) bot2 = go;
+		bot2.SendMessage ("OnTriggerEnter", Box ("CarWallR", "Untagged", Vector3.zero, Vector3.one).collider);
+		game.Frames (2);
+		Assert.Equal (345f, PoliceBotAI2.angle, 2);
+	}
+
+	[Theory]
+	[InlineData (2)]
+	[InlineData (6)]
+	public void AnyCurbTaggedObjectInTheSightLineSwitchesTheChaserToItsProbes (int lvl)
+	{
+		StartLevel (lvl);
+		Find ("PlayerCar").transform.position = new Vector3 (3, 0.5f, -10);
+		Box ("Kerb", "Curb", (Find ("BotCar").transform.position + Find ("PlayerCar").transform.position) / 2, Vector3.one);
+		game.Frames (2);
+		Assert.Equal (0f, lvl == 2 ? PoliceAI.steer : PoliceBotM3.steer);
 	}
 
 	[Fact]
