@@ -88,6 +88,7 @@ public class Session
 		case "click": Click (Point (w)); break;
 		case "hold": Hold (Point (w)); break;
 		case "release": Release (); break;
+		case "cancel": Input.Cancel (); Frames (1); break;
 		case "key": Key (string.Join (" ", w.Skip (1))); break;
 		case "tilt": Input.acceleration = new Vector3 (float.Parse (w[1]), 0, 0); Frames (1); break;
 		default: throw new ArgumentException ("unknown command " + w[0]);

@@ -74,7 +74,7 @@ public class Wheel : MonoBehaviour{
 				if (curTouch.fingerId == touchId)
 				{
 					touchPosition = curTouch.position;
-					if (curTouch.phase == TouchPhase.Ended)
+					if (curTouch.phase == TouchPhase.Ended || curTouch.phase == TouchPhase.Canceled)
 						wheelBeingHeld = false;
 					break;
 				}

@@ -77,6 +77,11 @@ public class DrivingJobs : PlayTest
 		game.Release ();
 		game.Frames (50);
 		Assert.Equal (0f, Wheel.wheelAngle);
+		game.Hold (centre + new Vector2 (0, 120));
+		game.Hold (centre + new Vector2 (120, 0));
+		game.Run ("cancel");
+		game.Frames (50);
+		Assert.Equal (0f, Wheel.wheelAngle);
 
 		game.Run ("click tilt");
 		Assert.Equal (0, VehicleControl.sw);
