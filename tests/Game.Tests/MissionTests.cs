@@ -183,10 +183,7 @@ public class BotRules : PlayTest
 	public void ACurbAheadOfAProbeSteersAway (float probeX, float distance, float steer, float wheelAng)
 	{
 		StartLevel (5);
-		GameObject curb = new GameObject ("Curb");
-		curb.tag = "Curb";
-		curb.AddComponent<Collider> ();
-		curb.transform.position = new Vector3 (probeX, 0.5f, 11 + distance + 0.5f);
+		Box ("Curb", "Curb", new Vector3 (probeX, 0.5f, 11 + distance + 0.5f));
 		game.Frames (2);
 		Assert.Equal (steer, BotMission3.steer);
 		Assert.Equal (steer * wheelAng, BotControl.steer, 3);
@@ -263,14 +260,20 @@ public class BotRules : PlayTest
 		Assert.Equal (PoliceBotAI3.accel, BotControl3.accel);
 	}
 
-	static GameObject Box (string name, string tag, Vector3 position, Vector3 scale)
+	/// <summary>A unit box collider placed in the level.</summary>
+	static GameObject Box (string name, string tag, Vector3 position)
 	{
 		GameObject box = new GameObject (name);
 		box.tag = tag;
 		box.AddComponent<Collider> ();
 		box.transform.position = position;
-		box.transform.localScale = scale;
 		return box;
+	}
+
+	static GameObject DrivenBy (Type driver)
+	{
+		foreach (GameObject go in Host.Objects) if (go.GetComponent (driver) != null) return go;
+		return null;
 	}
 
 	[Theory]
@@ -280,11 +283,10 @@ public class BotRules : PlayTest
 	public void ACarFarAheadOfABlockedChasersProbeTurnsItGently (Type driver)
 	{
 		StartLevel (4);
-		GameObject bot = null;
-		foreach (GameObject go in Host.Objects) if (go.GetComponent (driver) != null) bot = go;
+		GameObject bot = DrivenBy (driver);
 		Vector3 probe = bot.transform.Find ("lazerL").position;
-		Box ("Curb", "Curb", (bot.transform.position + Find ("PlayerCar").transform.position) / 2, Vector3.one);
-		Box ("Car", "BotCar", probe + bot.transform.forward * 30.5f, Vector3.one);
+		Box ("Curb", "Curb", (bot.transform.position + Find ("PlayerCar").transform.position) / 2);
+		Box ("Car", "BotCar", probe + bot.transform.forward * 30.5f);
 		game.Frames (2);
 		Assert.Equal (1f, (float)driver.GetField ("steer").GetValue (null));
 		Assert.InRange ((float)driver.GetField ("wheelAng").GetValue (null), 0f, 0.11f);
@@ -294,9 +296,8 @@ public class BotRules : PlayTest
 	public void ACarWallZoneAimsTheSecondBotOffThePlayersHeading ()
 	{
 		StartLevel (4);
-		GameObject bot2 = null;
-		foreach (GameObject go in Host.Objects) if (go.GetComponent<PoliceBotAI2> () != null) bot2 = go;
-		bot2.SendMessage ("OnTriggerEnter", Box ("CarWallR", "Untagged", Vector3.zero, Vector3.one).collider);
+		GameObject bot2 = DrivenBy (typeof (PoliceBotAI2));
+		bot2.SendMessage ("OnTriggerEnter", Box ("CarWallR", "Untagged", Vector3.zero).collider);
 		game.Frames (2);
 		Assert.Equal (345f, PoliceBotAI2.angle, 2);
 	}
@@ -308,7 +309,7 @@ public class BotRules : PlayTest
 	{
 		StartLevel (lvl);
 		Find ("PlayerCar").transform.position = new Vector3 (3, 0.5f, -10);
-		Box ("Kerb", "Curb", (Find ("BotCar").transform.position + Find ("PlayerCar").transform.position) / 2, Vector3.one);
+		Box ("Kerb", "Curb", (Find ("BotCar").transform.position + Find ("PlayerCar").transform.position) / 2);
 		game.Frames (2);
 		Assert.Equal (0f, lvl == 2 ? PoliceAI.steer : PoliceBotM3.steer);
 	}
@@ -317,10 +318,7 @@ public class BotRules : PlayTest
 	public void WallFlagTurnsABlockedChaserAway ()
 	{
 		StartLevel (4);
-		GameObject curb = new GameObject ("Curb");
-		curb.tag = "Curb";
-		curb.AddComponent<Collider> ();
-		curb.transform.position = new Vector3 (2, 0.5f, 6);
+		Box ("Curb", "Curb", new Vector3 (2, 0.5f, 6));
 		game.Frames (2);
 		Assert.NotEqual (-1f, PoliceBotAI2.steer);
 		Touch ("Wall", "OnTriggerStay", "SideL", "Player");
@@ -337,8 +335,7 @@ public class BotRules : PlayTest
 	{
 		StartLevel (4);
 		Find ("BotCar").transform.position = new Vector3 (-4, 0.5f, 40);
-		GameObject bot3 = null;
-		foreach (GameObject go in Host.Objects) if (go.GetComponent<PoliceBotAI3> () != null) bot3 = go;
+		GameObject bot3 = DrivenBy (typeof (PoliceBotAI3));
 		bot3.transform.position = new Vector3 (-1.5f, 0.5f, 6);
 		bot3.transform.eulerAngles = Vector3.zero;
 		bot3.SendMessage ("OnTriggerEnter", Find ("3Left").collider);
